@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class HealingPickup : MonoBehaviour
+{
+    [SerializeField]
+    float amount;
+
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.transform.transform.tag == "Player")
+        {
+            // isPositive heals, capped at totalHealth. The heal still goes through ChangeHealth's
+            // shake and knockback.
+            other.transform.transform.GetComponent<HealthSystem>().ChangeHealth(gameObject.transform, amount, true);
+            Destroy(gameObject);
+        }
+    }
+}

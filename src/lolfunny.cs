@@ -1,0 +1,35 @@
+using UnityEngine;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
+
+public class lolfunny : MonoBehaviour
+{
+    public Volume vol;
+    public ColorAdjustments colAdj;
+    public ChromaticAberration chrom;
+
+    void Start()
+    {
+        // If an override is absent from the profile, the field keeps its previous value.
+        if (vol.profile.TryGet<ChromaticAberration>(out ChromaticAberration tmp))
+        {
+            chrom = tmp;
+        }
+
+        if (vol.profile.TryGet<ColorAdjustments>(out ColorAdjustments tmp1))
+        {
+            colAdj = tmp1;
+        }
+    }
+
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.transform.transform.tag == "Player")
+        {
+            // A Player entry drains saturation and sets chromatic aberration to full. Nothing here
+            // restores them.
+            colAdj.saturation.value = -100;
+            chrom.intensity.value = 1;
+        }
+    }
+}

@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public enum SpawnType
-{
-    OnTime,
-    OnInteract,
-    OnCollision
-}
-
 /// <summary>
 /// Spawns one enemy, once, on a timer, a weapon pickup, or a zone entry.
 /// </summary>
@@ -42,7 +35,7 @@ public class SpawnPoint : MonoBehaviour
             return;
         }
 
-        if (spawnType == SpawnType.OnTime)
+        if (spawnType == SpawnType.OnTimer)
         {
             // Time.time counts from game start, not from when this point appeared.
             if (Time.time >= timeToSpawn)

@@ -38,6 +38,8 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => Host.Live<T>().FirstOrDefault();
 
+        public static T[] FindObjectsOfType<T>() where T : Object => Host.Live<T>().ToArray();
+
         // Copies what the editor would save; references into the copied hierarchy point at the copies.
         static GameObject Copy(GameObject original, out Dictionary<Object, Object> map)
         {

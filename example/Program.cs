@@ -108,11 +108,7 @@ public static class Build
 
         Host.SetField(Zone<HealingPickup>("Healing pickup", new Vector3(-2, 0.5f, 5), 0.5f, Zones), "amount", 30f);
         Zone<SpawnNuke>("Nuke zone", new Vector3(3, 0.5f, 12), 1, Zones).nukePrefab = Nuke(false);
-        lolfunny screen = Zone<lolfunny>("Volume", new Vector3(0, 0.5f, 14), 1.5f, Zones);
-        screen.vol = screen.gameObject.AddComponent<Volume>();
-        screen.vol.profile = ScriptableObject.CreateInstance<VolumeProfile>();
-        screen.vol.profile.Add<ColorAdjustments>();
-        screen.vol.profile.Add<ChromaticAberration>();
+        Screen(new Vector3(0, 0.5f, 14));
     }
 
     public static GameObject Player(Vector3 at)
@@ -219,6 +215,17 @@ public static class Build
         nuke.particleSystemPrefabs = new[] { explosion };
         Host.SetField(nuke, "bossNuke", boss);
         return nuke.gameObject;
+    }
+
+    // A volume whose profile holds the two overrides, and its trigger.
+    public static lolfunny Screen(Vector3 at)
+    {
+        lolfunny screen = Zone<lolfunny>("Volume", at, 1.5f, Zones);
+        screen.vol = screen.gameObject.AddComponent<Volume>();
+        screen.vol.profile = ScriptableObject.CreateInstance<VolumeProfile>();
+        screen.vol.profile.Add<ColorAdjustments>();
+        screen.vol.profile.Add<ChromaticAberration>();
+        return screen;
     }
 
     public static SpawnPoint SpawnPoint(SpawnType type, Vector3 at, Enemy enemy, float aggroRange)

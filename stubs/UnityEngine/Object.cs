@@ -96,7 +96,7 @@ namespace UnityEngine
     {
         public string tag = "Untagged";
         public int layer;
-        internal bool activeSelf = true;
+        public bool activeSelf { get; internal set; } = true;
         internal readonly List<Component> components = new List<Component>();
 
         public Transform transform { get; }

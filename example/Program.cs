@@ -83,7 +83,7 @@ public static class Build
         Game(player);
 
         WeaponPickUp pickup = Zone<WeaponPickUp>("Weapon pickup", new Vector3(0, 0.5f, 3), 0.5f, PickUps);
-        pickup.allData = new[] { Weapon("Sword", WeaponType.Melee, 20, 1.5f), Weapon("Pistol", WeaponType.Ranged, 10, 8) };
+        pickup.allData = new[] { Weapon("Sword", WeaponType.Melee, 20, 1.5f), Weapon("Pistol", WeaponType.Ranged, 15, 8) };
 
         Enemy grunt = Enemy("Grunt", Weapon("Claws", WeaponType.Melee, 0, 1), EnemyType.Medium, 40);
         grunt.damageOnCollision = true;

@@ -57,6 +57,8 @@ public class Enemy : MonoBehaviour
     void Start()
     {
         _agent = GetComponent<NavMeshAgent>();
+        // Its own copy of the weapon asset, so its cooldown is its own.
+        weapon = Instantiate(weapon);
 
         // Speed by type, from Stationary to ReallyFast: 0, 3, 5, 8, 12.
         if (Type == EnemyType.Stationary)
@@ -154,8 +156,7 @@ public class Enemy : MonoBehaviour
 
     private void StateHandler()
     {
-        // curCooldown lives on the Weapon asset, so enemies holding the same asset share one
-        // cooldown.
+        // curCooldown lives on this enemy's copy of the weapon, set at Start.
         weapon.curCooldown -= Time.deltaTime;
 
         // State only switches while no melee attack is running.

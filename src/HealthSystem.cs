@@ -68,10 +68,16 @@ public class HealthSystem : MonoBehaviour
 
     /// <summary>
     /// amount is a magnitude, and isPositive chooses heal or damage. Health is clamped to
-    /// 0..totalHealth, so 10 health taking 25 lands on 0.
+    /// 0..totalHealth, so 10 health taking 25 lands on 0. Once dead, or disabled by game over, it
+    /// takes no more changes.
     /// </summary>
     public void ChangeHealth(Transform attacker, float amount, bool isPositive = false)
     {
+        if (!enabled || _curHealth == 0f)
+        {
+            return;
+        }
+
         if (isPositive)
         {
             _curHealth = Mathf.Clamp(_curHealth + amount, 0, totalHealth);

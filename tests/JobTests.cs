@@ -130,6 +130,9 @@ public class JobTests : World
         health.ChangeHealth(attacker.transform, 150);
         Assert.Equal(0, health.GetCurHealth);
         Assert.False(player.GetComponent<PlayerMovement>().enabled);
+        Vector3 flung = player.GetComponent<Rigidbody>().velocity;
+        health.ChangeHealth(attacker.transform, 5);
+        Assert.True(flung == player.GetComponent<Rigidbody>().velocity);
     }
 
     [Fact]

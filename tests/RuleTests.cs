@@ -68,20 +68,22 @@ public class RuleTests : World
     }
 
     [Fact]
-    public void RangedEnemyShootsOncePerCooldown()
+    public void RangedEnemiesWithOneWeaponEachShootOncePerCooldown()
     {
         Stage();
         HealthSystem player = Build.Player(new Vector3(0, 0.5f, 5)).GetComponent<HealthSystem>();
         Weapon gun = Build.Weapon("Gun", WeaponType.Ranged, 5, 10);
         gun.cooldown = 1;
-        Spawn(Build.Enemy("Gunner", gun, EnemyType.Stationary, 30), new Vector3(0, 0.5f, 0)).aggroRange = 10;
+        Enemy gunner = Build.Enemy("Gunner", gun, EnemyType.Stationary, 30);
+        Spawn(gunner, new Vector3(-0.3f, 0.5f, 0)).aggroRange = 10;
+        Spawn(gunner, new Vector3(0.3f, 0.5f, 0)).aggroRange = 10;
 
         Run(0.5f);
-        Assert.Equal(95, player.GetCurHealth);
-        Run(0.6f);
-        Assert.Equal(95, player.GetCurHealth);
-        Run(0.4f);
         Assert.Equal(90, player.GetCurHealth);
+        Run(0.6f);
+        Assert.Equal(90, player.GetCurHealth);
+        Run(0.4f);
+        Assert.Equal(80, player.GetCurHealth);
     }
 
     [Fact]

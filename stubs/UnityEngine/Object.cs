@@ -27,6 +27,9 @@ namespace UnityEngine
             return (T)map[original];
         }
 
+        // A copy of an asset, with its saved fields.
+        public static T Instantiate<T>(T original) where T : ScriptableObject => (T)original.MemberwiseClone();
+
         public static GameObject Instantiate(GameObject original, Transform parent)
         {
             GameObject clone = Copy(original, out _);

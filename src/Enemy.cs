@@ -235,7 +235,7 @@ public class Enemy : MonoBehaviour
                 StartCoroutine("ShootBurst");
 
                 _agent.ResetPath();
-                _agent.velocity = new Vector3(0f, 0f, 0f);
+                _agent.velocity = Vector3.zero;
                 State = EnemyState.Idle;
 
                 yield break;
@@ -245,7 +245,7 @@ public class Enemy : MonoBehaviour
                 weapon.Shoot(transform.position, transform.eulerAngles, OriginType.Enemy);
 
                 _agent.ResetPath();
-                _agent.velocity = new Vector3(0f, 0f, 0f);
+                _agent.velocity = Vector3.zero;
                 State = EnemyState.Idle;
 
                 yield break;
@@ -255,7 +255,7 @@ public class Enemy : MonoBehaviour
         // Melee stops the agent and holds the state for durationToAttack times
         // animationSpeedMultiplier seconds. For example, 0.5 × 2 gives 1 s.
         _agent.ResetPath();
-        _agent.velocity = new Vector3(0f, 0f, 0f);
+        _agent.velocity = Vector3.zero;
         _isAttacking = true;
         yield return new WaitForSeconds(weapon.durationToAttack * weapon.animationSpeedMultiplier);
         _isAttacking = false;

@@ -48,7 +48,7 @@ public class GameManager : MonoBehaviour
         Vector3 directionForce = new Vector3(Random.Range(10f, 0f), Random.Range(200f, 50f), Random.Range(10f, 0f));
         Vector3 turnForce = new Vector3(Random.Range(180f, -180f), Random.Range(360f, 0f), Random.Range(180f, -180f));
 
-        player.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 0);
+        player.GetComponent<Rigidbody>().velocity = Vector3.zero;
         player.GetComponent<Rigidbody>().AddForce(directionForce, ForceMode.Impulse);
         player.GetComponent<Rigidbody>().AddTorque(turnForce, ForceMode.Impulse);
 

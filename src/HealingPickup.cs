@@ -7,11 +7,11 @@ public class HealingPickup : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if (other.transform.transform.tag == "Player")
+        if (other.transform.tag == "Player")
         {
             // isPositive heals, capped at totalHealth. The heal still goes through ChangeHealth's
             // shake and knockback.
-            other.transform.transform.GetComponent<HealthSystem>().ChangeHealth(gameObject.transform, amount, true);
+            other.transform.GetComponent<HealthSystem>().ChangeHealth(gameObject.transform, amount, true);
             Destroy(gameObject);
         }
     }

@@ -67,7 +67,7 @@ public class PlayerCombat : MonoBehaviour
         {
             // Animator speed scales with the weapon. A multiplier of 2 plays the swing twice as
             // fast.
-            _anim.speed = 1f * weaponData.animationSpeedMultiplier;
+            _anim.speed = weaponData.animationSpeedMultiplier;
             _anim.Play(Player_ATTACK.name);
             StartCoroutine(Attack());
         }

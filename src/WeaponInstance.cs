@@ -31,7 +31,7 @@ public class WeaponInstance : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if (other.transform.transform.tag == "Enemy")
+        if (other.transform.tag == "Enemy")
         {
             other.gameObject.GetComponent<HealthSystem>().ChangeHealth(gameObject.transform, _damage);
 

@@ -24,7 +24,7 @@ public class lolfunny : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if (other.transform.transform.tag == "Player")
+        if (other.transform.tag == "Player")
         {
             // A Player entry drains saturation and sets chromatic aberration to full. Nothing here
             // restores them.

@@ -37,7 +37,7 @@ public class AudioManager : MonoBehaviour
                 soundEffects.PlayOneShot(playerWalk);
                 break;
 
-            case "default":
+            default:
                 break;
         }
     }

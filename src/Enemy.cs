@@ -185,8 +185,8 @@ public class Enemy : MonoBehaviour
         if (State == EnemyState.Attack)
         {
             // While in Attack, turns toward the player by the turnSpeed fraction each frame.
-            Vector3 des = _player.position - transform.position;
-            transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(des), turnSpeed);
+            Vector3 direction = _player.position - transform.position;
+            transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(direction), turnSpeed);
         }
     }
 
@@ -200,11 +200,11 @@ public class Enemy : MonoBehaviour
         {
             if (weapon.cooldown == 0)
             {
-                float average = angle;
-                average -= angle * i;
+                float shotAngle = angle;
+                shotAngle -= angle * i;
 
                 Vector3 rot = transform.eulerAngles;
-                rot += new Vector3(0, average, 0);
+                rot += new Vector3(0, shotAngle, 0);
                 weapon.Shoot(transform.position, rot, OriginType.Enemy);
             }
             else

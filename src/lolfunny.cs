@@ -11,14 +11,14 @@ public class lolfunny : MonoBehaviour
     void Start()
     {
         // If an override is absent from the profile, the field keeps its previous value.
-        if (vol.profile.TryGet<ChromaticAberration>(out ChromaticAberration tmp))
+        if (vol.profile.TryGet<ChromaticAberration>(out ChromaticAberration foundChrom))
         {
-            chrom = tmp;
+            chrom = foundChrom;
         }
 
-        if (vol.profile.TryGet<ColorAdjustments>(out ColorAdjustments tmp1))
+        if (vol.profile.TryGet<ColorAdjustments>(out ColorAdjustments foundColAdj))
         {
-            colAdj = tmp1;
+            colAdj = foundColAdj;
         }
     }
 
